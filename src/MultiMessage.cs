@@ -24,9 +24,6 @@ public class MultiMessage : IWebMessage
 		{
 			AddContext(context);
 		}
-		// The count is reset after AddContext, because children that were already complete would
-		// have increased it.
-		m_recievedContexts = 0;
 	}
 
 	~MultiMessage()
@@ -63,10 +60,14 @@ public class MultiMessage : IWebMessage
 		{
 			// safety as the current result of this context will replicate the context
 			// that gets here last.
-			++m_recievedContexts;
+			// A null context is the check after Execute for children that were already complete.
+			if (context != null)
+			{
+				++m_recievedContexts;
+			}
 			// Compares against the current list size, so a child added after the others have
-			// completed is counted on top of the previous total.
-			if (m_recievedContexts >= MessageContexts.Count())
+			// completed is counted on top of the previous total; nothing completes before Execute.
+			if (Result == WebResult.PENDING && m_recievedContexts >= MessageContexts.Count())
 			{
 				// once we get all the responses back we can Complete this message.
 				WebResult hadError = WebResult.SUCCESS;
@@ -102,6 +103,7 @@ public class MultiMessage : IWebMessage
 			{
 				messageContext.Execute();
 			}
+			OnMessageRecieved(null, null);
 		}
 		else
 		{

@@ -1,0 +1,4 @@
+public interface IWebRequest
+{
+	JNode GenerateParameters();
+}

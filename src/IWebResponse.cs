@@ -1,0 +1,4 @@
+public interface IWebResponse
+{
+	bool Load(object obj);
+}

@@ -1,0 +1,5 @@
+public enum WebMethod
+{
+	GET,
+	POST
+}
