@@ -2,6 +2,7 @@
 // runs the frame loop and reads one typed command per line.
 using System;
 using System.Globalization;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -62,7 +63,11 @@ public static class Program
 			case "wait":
 				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 				{
-					Host.Run(seconds);
+					for (float t = 0; t < seconds; t += Host.FrameTime)
+					{
+						Thread.Sleep((int)(Host.FrameTime * 1000));
+						Host.Step(Host.FrameTime);
+					}
 					return;
 				}
 				break;

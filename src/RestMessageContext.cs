@@ -80,8 +80,8 @@ public class RestMessage<RequestType, ResponseType> : RestMessageBase<RequestTyp
 	}
 
 	/// <summary>
-	/// Status 419 is treated as an expired session: a new login is started and this message
-	/// completes as RENEW.
+	/// Status 419 is treated as an expired session: a new login is started, this message
+	/// completes as RENEW and is sent again after the login.
 	/// </summary>
 	protected virtual void OnDispatchComplete(WWW stream, string error)
 	{
@@ -95,18 +95,18 @@ public class RestMessage<RequestType, ResponseType> : RestMessageBase<RequestTyp
 					{
 						if(req.Result == WebResult.SUCCESS)
 						{
-							// m_dispatch is read only when the login finishes; by then Complete
-							// may already have set it to null.
-							m_dispatch.Execute();
+							// resend with a new dispatch, which carries the renewed token.
+							DoExecute();
 						}
 						else
 						{
 							Debug.LogError("token expired and failed to renew");
 						}
 					};
-				// This completes the message and releases the dispatch; the code after this still
-				// runs and can complete it again.
+				// This completes the message and releases the dispatch; the request is sent again
+				// once the login succeeds.
 				Complete(WebResult.RENEW, null);
+				return;
 			}
 
 			if (error == null)

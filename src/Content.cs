@@ -1,0 +1,7 @@
+namespace BirdCage
+{
+	public class Content
+	{
+		public string content;
+	}
+}

@@ -1,0 +1,8 @@
+namespace BirdCage
+{
+	public class GameStat
+	{
+		public string statName;
+		public int statCounter;
+	}
+}

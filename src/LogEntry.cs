@@ -1,0 +1,6 @@
+namespace BirdCage
+{
+	public class LogEntry
+	{
+	}
+}

@@ -1,0 +1,5 @@
+using BirdCage;
+
+public class LoginRequestResponse : UserResponse
+{
+}

@@ -1,0 +1,6 @@
+namespace BirdCage
+{
+	public class SetGameStatRequest : BirdCageRequest
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace BirdCage
+{
+	public class UserData
+	{
+		public string UserID;
+		public string UserGameSessionToken;
+	}
+}

@@ -1,0 +1,8 @@
+namespace BirdCage
+{
+	public class UserInfo
+	{
+		public string type;
+		public string id;
+	}
+}

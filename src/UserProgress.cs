@@ -1,0 +1,8 @@
+namespace BirdCage
+{
+	public class UserProgress
+	{
+		public string Progress;
+		public string Timestamp;
+	}
+}

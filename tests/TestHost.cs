@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Loads the example's scenes on a fresh engine stand-in and backend stand-in, and captures what the
+// scripts print while the host clicks, touches and presses keys.
+static class TestHost
+{
+	public static void Load(string scene)
+	{
+		Host.Reset();
+		if (Scenes.Backend != null)
+		{
+			Scenes.Backend.Dispose();
+		}
+		Scenes.Backend = new BirdCageServer(BirdCageServer.FreePort());
+		BirdCageCredentials.UserID = null;
+		BirdCageCredentials.Token = null;
+		BirdCageCredentials.LastLogin = null;
+		Scenes.Register();
+		Host.LoadScene(scene);
+		Host.Run(0.1f);
+	}
+
+	public static string Capture(Action action)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static string Click(params string[] labels)
+	{
+		return Capture(() =>
+		{
+			foreach (string label in labels)
+			{
+				Host.Click(label);
+				Host.Settle(5);
+			}
+		});
+	}
+}
