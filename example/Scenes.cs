@@ -23,6 +23,7 @@ public static class Scenes
 			}
 		}
 		Add("bcuitest", BuildBCUITest);
+		Add("level", BuildLevel);
 	}
 
 	static void Add(string name, Action builder)
@@ -32,6 +33,173 @@ public static class Scenes
 			Names.Add(name);
 		}
 		Host.RegisterScene(name, builder);
+	}
+
+	/// The level's worker and train prefabs, as the start-of-level screen lists them.
+	public static Worker Layman, Lumberjack, BridgeBuilder;
+	public static Train SteamTrain, DieselTrain;
+
+	static GameObject Make(string name, Transform parent, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	static LocalizedString Text(string text)
+	{
+		return new LocalizedString { m_Text = text };
+	}
+
+	static ggEventListHolder Sounds(GameObject go, params string[] clips)
+	{
+		ggEventListHolder events = go.AddComponent<ggEventListHolder>();
+		foreach (string clip in clips)
+		{
+			events.m_Sounds.Add(new AudioClip { name = clip });
+		}
+		return events;
+	}
+
+	static TerrainPiece Tile(Transform level, int x, int z, string name, TerrainPiece.TerrainType type)
+	{
+		GameObject go = Make(name, level, new Vector3(x * 10, 0, z * 10));
+		go.AddComponent<Renderer>();
+		TerrainPiece tile = go.AddComponent<TerrainPiece>();
+		tile.m_TerrainType = type;
+		return tile;
+	}
+
+	static TrackPiece DesignTrack(TerrainPiece tile, Track track)
+	{
+		TrackPiece piece = Make("Track", tile.transform, Vector3.zero).AddComponent<TrackPiece>();
+		tile.SetChildTrackPiece(piece);
+		track.m_TrackPieces.Add(piece);
+		return piece;
+	}
+
+	static Worker WorkerPrefab(string name, Worker.WorkerType type, TerrainPiece.TerrainType canBuild, string buildSound, string description)
+	{
+		GameObject go = new GameObject(name);
+		Worker worker = go.AddComponent<Worker>();
+		worker.m_WorkerType = type;
+		worker.m_CanBuild = canBuild;
+		worker.m_Speed = 10.0f;
+		worker.m_Title = Text(name);
+		worker.m_Description = Text(description);
+		worker.m_UITexture = new Texture2D { name = name.ToLower() };
+		worker.m_EventListToPlayWhenBuilding = Sounds(go, buildSound);
+		worker.m_EventListToPlayWhenBuildingOnTerrainType = canBuild;
+		Make(name + "Pivot", go.transform, Vector3.zero).AddComponent<Animation>();
+		WorkerAnimator animator = go.AddComponent<WorkerAnimator>();
+		animator.m_AnimationBatchPerStateList = new List<WorkerAnimator.AnimationBatchPerState>();
+		foreach (Worker.State state in new[] { Worker.State.WaitingForAJob, Worker.State.GoToEndOfTrack, Worker.State.BuildAndFollowEndOfTrack, Worker.State.PreparingTerrain, Worker.State.JobDone })
+		{
+			WorkerAnimator.AnimationBatchPerState batch = new WorkerAnimator.AnimationBatchPerState { m_State = state };
+			batch.m_AnimClipList = new List<AnimationClip> { new AnimationClip { name = name.ToLower() + "_" + state, length = 1.0f } };
+			animator.m_AnimationBatchPerStateList.Add(batch);
+		}
+		foreach (Worker.State state in new[] { Worker.State.GoToSpecificPositionBeforePreparingTerrain, Worker.State.FollowTransforms })
+		{
+			animator.m_AnimationBatchPerStateList.Add(new WorkerAnimator.AnimationBatchPerState { m_State = state, m_CopyOtherState = true, m_OtherState = Worker.State.GoToEndOfTrack });
+		}
+		Host.Prefab(go);
+		return worker;
+	}
+
+	static Train TrainPrefab(string name, Train.TrainType type, string description)
+	{
+		GameObject go = new GameObject(name);
+		Train train = go.AddComponent<Train>();
+		train.m_TrainType = type;
+		train.m_Title = Text(name);
+		train.m_Description = Text(description);
+		Host.Prefab(go);
+		return train;
+	}
+
+	/// A small level: the track starts at (0,0)-(1,0) heading east; east of it lie plain tiles, a
+	/// forest (lumberjack; cleared into a build prefab, with wood and a build effect), a switchable
+	/// bridge over water and the station (WinGame) at (7,0). North: a switch tile at (1,1) that
+	/// holds no track, a worker collectable at (2,1) and water at (3,1) for a bridge builder.
+	static void BuildLevel()
+	{
+		Layman = WorkerPrefab("Layman", Worker.WorkerType.Layman, TerrainPiece.TerrainType.Default, "hammer", "Lays track on plain ground");
+		Lumberjack = WorkerPrefab("Lumberjack", Worker.WorkerType.Lumberjack, TerrainPiece.TerrainType.Forest, "chop", "Clears forests");
+		BridgeBuilder = WorkerPrefab("BridgeBuilder", Worker.WorkerType.BridgeBuilder, TerrainPiece.TerrainType.Water, "rivet", "Builds track over water");
+		SteamTrain = TrainPrefab("SteamTrain", Train.TrainType.Steam, "The old faithful");
+		DieselTrain = TrainPrefab("DieselTrain", Train.TrainType.Diesel, "Pulls more carriages");
+
+		Level level = new GameObject("Level").AddComponent<Level>();
+		Track track = new GameObject("Track").AddComponent<Track>();
+		Transform tiles = level.transform;
+		DesignTrack(Tile(tiles, 0, 0, "Start", TerrainPiece.TerrainType.Default), track);
+		DesignTrack(Tile(tiles, 1, 0, "Plain_1_0", TerrainPiece.TerrainType.Default), track);
+		Tile(tiles, 2, 0, "Plain_2_0", TerrainPiece.TerrainType.Default);
+		TerrainPiece forest = Tile(tiles, 3, 0, "Forest", TerrainPiece.TerrainType.Forest);
+		forest.m_TrackRequiresPrebuild = true;
+		forest.m_WoodBonus = 5;
+		TerrainPiece cleared = Tile(null, 0, 0, "ClearedForest", TerrainPiece.TerrainType.Default);
+		forest.m_OnBuildReplacementPrefab = cleared;
+		Host.Prefab(cleared.gameObject);
+		OnBuildEffect effect = forest.gameObject.AddComponent<OnBuildEffect>();
+		effect.m_ObjectsToSpawn.Add(Host.Prefab(new GameObject("Stump")));
+		effect.m_ObjectsToSpawn.Add(Host.Prefab(new GameObject("Logs")));
+		Tile(tiles, 4, 0, "Plain_4_0", TerrainPiece.TerrainType.Default);
+		TerrainPiece river = Tile(tiles, 5, 0, "River", TerrainPiece.TerrainType.Water);
+		TrackPiece bridge = Make("Bridge", river.transform, Vector3.zero).AddComponent<TrackPiece>();
+		bridge.m_TrackCanBeConnected = false;
+		river.SetChildTrackPiece(bridge);
+		SwitchableBridgeTrack switchable = bridge.gameObject.AddComponent<SwitchableBridgeTrack>();
+		switchable.m_SwitchAtStartup = true;
+		switchable.m_EventsToPlayWhenBridgeOpen = Sounds(Make("OpenSounds", bridge.transform, Vector3.zero), "bridge_open");
+		switchable.m_EventsToPlayWhenBridgeClose = Sounds(Make("CloseSounds", bridge.transform, Vector3.zero), "bridge_close");
+		ggMoveGameObject deck = Make("Deck", bridge.transform, new Vector3(0, -2, 0)).AddComponent<ggMoveGameObject>();
+		deck.m_From = new Vector3(0, -2, 0);
+		deck.m_Duration = 1.5f;
+		ggMoveGameObject rails = Make("Rails", bridge.transform, new Vector3(0, -3, 0)).AddComponent<ggMoveGameObject>();
+		rails.m_From = new Vector3(0, -3, 0);
+		rails.m_Duration = 2.0f;
+		Tile(tiles, 6, 0, "Plain_6_0", TerrainPiece.TerrainType.Default);
+		Tile(tiles, 7, 0, "Station", TerrainPiece.TerrainType.Default).m_Type = TerrainPiece.Type.WinGame;
+		Tile(tiles, 0, 1, "Plain_0_1", TerrainPiece.TerrainType.Default);
+		Make("Switch", Tile(tiles, 1, 1, "SwitchTile", TerrainPiece.TerrainType.Default).transform, Vector3.zero).AddComponent<SwitchTarget>();
+		TerrainPiece collectableTile = Tile(tiles, 2, 1, "CollectableTile", TerrainPiece.TerrainType.Default);
+		Make("WorkerCollectable", collectableTile.transform, Vector3.zero).AddComponent<WorkerCollectable>();
+		Make("Price", Make("coin_4_collectable_worker", collectableTile.transform, Vector3.zero).transform, Vector3.zero).AddComponent<TextMesh>();
+		Tile(tiles, 3, 1, "Lake", TerrainPiece.TerrainType.Water);
+		Tile(tiles, 4, 1, "Plain_4_1", TerrainPiece.TerrainType.Default);
+
+		WorkerTeam team = new GameObject("WorkerTeam").AddComponent<WorkerTeam>();
+		team.m_WorkerCrewPrefabList.Add(Layman);
+		team.m_WorkerCrewPrefabList.Add(Layman);
+		WorkerAudioBank audioBank = new GameObject("WorkerAudioBank").AddComponent<WorkerAudioBank>();
+		audioBank.m_SetList = new List<WorkerAudioBank.WorkerAudioSet>();
+		foreach (TerrainPiece.TerrainType type in new[] { TerrainPiece.TerrainType.Default, TerrainPiece.TerrainType.Forest, TerrainPiece.TerrainType.Water })
+		{
+			WorkerAudioBank.WorkerAudioSet set = new WorkerAudioBank.WorkerAudioSet { m_Type = type };
+			set.m_AudioClipList = new List<AudioClip> { new AudioClip { name = "crew_" + type.ToString().ToLower() + "_1" }, new AudioClip { name = "crew_" + type.ToString().ToLower() + "_2" } };
+			audioBank.m_SetList.Add(set);
+		}
+		GameObject timerGO = new GameObject("Timer");
+		timerGO.AddComponent<GUIText>();
+		Timer timer = timerGO.AddComponent<Timer>();
+
+		TrackPiece trackPiecePrefab = new GameObject("TrackPiece").AddComponent<TrackPiece>();
+		trackPiecePrefab.m_BuiltByDesign = false;
+		Host.Prefab(trackPiecePrefab.gameObject);
+
+		GameLogic gameLogic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		gameLogic.m_Level = level;
+		gameLogic.m_Track = track;
+		gameLogic.m_WorkerTeam = team;
+		gameLogic.m_Timer = timer;
+		gameLogic.m_WorkerAudioBank = audioBank;
+		gameLogic.m_TrackPiecePrefab = trackPiecePrefab;
+		gameLogic.m_Music = new AudioClip { name = "level_music" };
+		gameLogic.m_AllocatedTime = 90;
+		gameLogic.m_TrackPieceInConstructionMaxCount = 3;
 	}
 
 	static void BuildBCUITest()

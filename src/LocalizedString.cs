@@ -1,0 +1,10 @@
+[System.Serializable]
+public class LocalizedString
+{
+	public string m_Text = "";
+
+	public string Get()
+	{
+		return m_Text;
+	}
+}
