@@ -24,6 +24,7 @@ public static class Scenes
 		}
 		Add("bcuitest", BuildBCUITest);
 		Add("level", BuildLevel);
+		Add("home", BuildHome);
 	}
 
 	static void Add(string name, Action builder)
@@ -200,6 +201,112 @@ public static class Scenes
 		gameLogic.m_Music = new AudioClip { name = "level_music" };
 		gameLogic.m_AllocatedTime = 90;
 		gameLogic.m_TrackPieceInConstructionMaxCount = 3;
+	}
+
+	static int s_Row;
+
+	/// A GUITexture of its own row of the screen, so that a touch lands on one.
+	static GUITexture Texture(string name, Transform parent, string texture)
+	{
+		GUITexture gui = Make(name, parent, Vector3.zero).AddComponent<GUITexture>();
+		gui.texture = new Texture2D { name = texture };
+		gui.pixelInset = new Rect(0, 50 * s_Row++, 200, 40);
+		return gui;
+	}
+
+	static GUIDelegate Button(string name, Transform parent, string label)
+	{
+		GUIDelegate button = Texture(name, parent, name.ToLower() + "_button").gameObject.AddComponent<GUIDelegate>();
+		if (label != null)
+		{
+			button.gameObject.AddComponent<GUIText>().text = label;
+		}
+		return button;
+	}
+
+	static GUIText Label(string name, Transform parent, string text)
+	{
+		GUIText label = Make(name, parent, Vector3.zero).AddComponent<GUIText>();
+		label.text = text;
+		return label;
+	}
+
+	/// A popup's GUITexture and component; the builder makes it a prefab once its buttons are in.
+	static T Popup<T>(string name) where T : Component
+	{
+		return Texture(name, null, name.ToLower()).gameObject.AddComponent<T>();
+	}
+
+	/// The home screen: start, settings, special passengers, Facebook connect and like (each with
+	/// its bonus label), Google Play; the settings, passengers, Google Play, quit and loading
+	/// popups as prefabs; three credit lines below the screen. The map it starts is the level.
+	static void BuildHome()
+	{
+		new GameObject("GameLogic").AddComponent<GameLogic>().m_Music = new AudioClip { name = "home_music" };
+		GameLogicGlobalSettings settings = new GameObject("GlobalSettings").AddComponent<GameLogicGlobalSettings>();
+		settings.m_DefaultUIButtonSound = new AudioClip { name = "button_click" };
+		settings.m_DefaultProfilePicture = new Texture2D { name = "default_profile_picture" };
+		settings.m_LoadingTips.Add("Lumberjacks clear forests, bridge builders lay track over water.");
+		settings.m_LoadingTips.Add("Press Space to switch the bridges.");
+
+		HomeScreen home = new GameObject("HomeScreen").AddComponent<HomeScreen>();
+		home.m_GameLogicGlobalSettings = settings;
+		home.m_Skin = new GUISkin();
+		home.m_CameraDemo = new GameObject("Camera").AddComponent<CameraDemo>();
+		home.m_CreditsLine = new List<TweenLocalTransform>();
+		foreach (string line in new[] { "Design and code: the studio", "Art: the studio", "Thanks for playing" })
+		{
+			TweenLocalTransform tween = Label("CreditLine" + (home.m_CreditsLine.Count + 1), null, line).gameObject.AddComponent<TweenLocalTransform>();
+			tween.m_From = tween.transform.localPosition = new Vector3(0.5f, -1, 0);
+			tween.m_To = new Vector3(0.5f, 0.5f, 0);
+			home.m_CreditsLine.Add(tween);
+		}
+		home.m_WaitDurationBetweenEachCreditLine = 2.0f;
+
+		PopupSettings popupSettings = Popup<PopupSettings>("SettingsPopup");
+		popupSettings.m_MusicButton = Button("Music", popupSettings.transform, "Music");
+		popupSettings.m_SoundButton = Button("Sound", popupSettings.transform, "Sound");
+		popupSettings.m_FacebookButton = Button("FacebookToggle", popupSettings.transform, "Facebook");
+		popupSettings.m_CreditsButton = Button("Credits", popupSettings.transform, "Credits");
+		popupSettings.m_BackButton = Button("SettingsBack", popupSettings.transform, "Back");
+		home.m_PopupSettings = home.m_PopupSettingsNoRestorePurchase = popupSettings;
+		SpecialPassengersScreen passengers = Popup<SpecialPassengersScreen>("SpecialPassengersScreen");
+		passengers.m_BackButton = Button("PassengersBack", passengers.transform, "Back");
+		home.m_SpecialPassengersScreen = passengers;
+		PopupPGSMenu pgsMenu = Popup<PopupPGSMenu>("GooglePlayMenu");
+		pgsMenu.m_BackButtonDelegate = Button("GooglePlayBack", pgsMenu.transform, "Back");
+		home.m_PopupPGSMenu = pgsMenu;
+		PopupYesOrNo quit = Popup<PopupYesOrNo>("QuitPrompt");
+		quit.gameObject.AddComponent<GUIText>().text = "Quit the game?";
+		quit.m_YesDelegate = Button("Yes", quit.transform, "Yes");
+		quit.m_NoDelegate = Button("No", quit.transform, "No");
+		home.m_QuitGamePopupPrefab = quit;
+		Popup loading = Popup<Popup>("LoadingPopup");
+		loading.gameObject.AddComponent<GUIText>();
+		home.m_LoadingPopupPrefab = loading;
+		foreach (Component popup in new Component[] { popupSettings, passengers, pgsMenu, quit, loading })
+		{
+			Host.Prefab(popup.gameObject);
+		}
+
+		home.m_BirdCageURL = Backend.Url;
+		home.m_BirdcageGameID = "track-game";
+		home.m_GameTitle = Texture("Title", null, "title");
+		home.m_StartGameButton = Button("StartGame", null, null);
+		home.m_SettingsButton = Button("Settings", null, null);
+		home.m_ShowSpecialPassngersButton = Button("SpecialPassengers", null, null);
+		home.m_FacebookButton = Button("Facebook", null, null);
+		Label("FacebookBonus", home.m_FacebookButton.transform, "+{0} coins for connecting");
+		home.m_FacebookButtonTextureGreyedOut = new Texture2D { name = "facebook_button_greyed_out" };
+		home.m_IxronorGamesButton = Button("Studio", null, null);
+		home.m_FacebookProfilePicTexture = Texture("ProfilePicture", null, "no_picture");
+		home.m_FacebookLikeButton = Button("LikePage", null, null);
+		Label("LikeBonus", home.m_FacebookLikeButton.transform, "+{0} coins for a like");
+		home.m_GooglePlayConnectButton = Button("GooglePlay", null, null);
+		home.m_MapScreenSceneName = "level";
+		home.m_DebugIAP = Label("StoreStatus", null, "");
+		Label("Stars", home.transform, "0").gameObject.AddComponent<StarCountUI>();
+		Label("Coins", home.transform, "0").gameObject.AddComponent<CoinCountUI>();
 	}
 
 	static void BuildBCUITest()

@@ -46,11 +46,11 @@ public class ggAudioManager : MonoBehaviour
 
 	public void SetMusicEnabled(bool enabled)
 	{
-		m_MusicEnabled = enabled;
-		if (m_Music != null)
+		if (m_Music != null && enabled != m_MusicEnabled)
 		{
 			Debug.Log("Music " + m_Music.name + (enabled ? " playing" : " stopped"));
 		}
+		m_MusicEnabled = enabled;
 	}
 
 	public void Play(AudioClip clip, float pitch, eAudioType type)
@@ -65,7 +65,10 @@ public class ggAudioManager : MonoBehaviour
 	public void PlayMusic(AudioClip music)
 	{
 		m_Music = music;
-		SetMusicEnabled(m_MusicEnabled);
+		if (m_Music != null && m_MusicEnabled)
+		{
+			Debug.Log("Music " + m_Music.name + " playing");
+		}
 	}
 
 	public void StopMusic()

@@ -6,9 +6,12 @@ using UnityEngine;
 // scripts print while the host clicks, touches and presses keys.
 static class TestHost
 {
-	public static void Load(string scene)
+	public static string Load(string scene)
 	{
 		Host.Reset();
+		FB.Logout();
+		BirdcageManager.DisableBirdcage();
+		Prime31.IAP.SetTestPurchaseResult(false);
 		if (Scenes.Backend != null)
 		{
 			Scenes.Backend.Dispose();
@@ -18,8 +21,33 @@ static class TestHost
 		BirdCageCredentials.Token = null;
 		BirdCageCredentials.LastLogin = null;
 		Scenes.Register();
-		Host.LoadScene(scene);
-		Host.Run(0.1f);
+		return Capture(() =>
+		{
+			Host.LoadScene(scene);
+			Host.Run(0.1f);
+		});
+	}
+
+	/// Touches each named GUITexture in turn, a few frames apart.
+	public static string Touch(params string[] names)
+	{
+		return Capture(() =>
+		{
+			foreach (string name in names)
+			{
+				Host.Touch(name);
+				Host.Run(0.1f);
+			}
+		});
+	}
+
+	public static string Key(KeyCode key)
+	{
+		return Capture(() =>
+		{
+			Host.PressKey(key);
+			Host.Run(0.1f);
+		});
 	}
 
 	public static string Capture(Action action)

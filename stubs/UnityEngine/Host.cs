@@ -156,11 +156,17 @@ namespace UnityEngine
 			Run(0.1f);
 		}
 
+		/// GUITextures and GUITexts stand at viewport positions: outside 0..1 they are off screen.
+		static bool OnScreen(Vector3 position)
+		{
+			return position.x >= 0 && position.x <= 1 && position.y >= 0 && position.y <= 1;
+		}
+
 		/// The screen as text: each visible GUITexture and GUIText, and the last frame's GUI buttons.
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
-			foreach (GameObject go in s_Objects.Where(g => g.activeInHierarchy))
+			foreach (GameObject go in s_Objects.Where(g => g.activeInHierarchy && OnScreen(g.transform.position)))
 			{
 				GUITexture texture = go.GetComponent<GUITexture>();
 				if (texture != null && texture.enabled)

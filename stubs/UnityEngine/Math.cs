@@ -18,6 +18,11 @@ namespace UnityEngine
 			return new Vector2(v.x, v.y);
 		}
 
+		public static implicit operator Vector3(Vector2 v)
+		{
+			return new Vector3(v.x, v.y, 0);
+		}
+
 		public override string ToString()
 		{
 			return string.Format("({0:F1}, {1:F1})", x, y);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW: real HTTP through HttpClient, run in the background; the host
 // loop and coroutines poll isDone. responseHeaders carries "STATUS" (the HTTP status line) and the
-// reply's headers in upper case; error is null on 2xx, else the status code and reason.
+// reply's headers in upper case; error is null on 2xx, else the status code and reason. Only
+// loopback hosts are reached: any other fails at once, as on a device with the network closed.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -41,6 +42,10 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (!new Uri(url).IsLoopback)
+				{
+					throw new HttpRequestException("no network on this device beyond loopback");
+				}
 				HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (postData != null)
 				{

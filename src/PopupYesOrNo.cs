@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PopupYesOrNo : MonoBehaviour
+{
+	public GUIDelegate m_YesDelegate;
+	public GUIDelegate m_NoDelegate;
+}

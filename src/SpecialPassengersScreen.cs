@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpecialPassengersScreen : MonoBehaviour
+{
+	public GUIDelegate m_BackButton;
+}

@@ -1,0 +1,4 @@
+public static class ggPlayerPrefs
+{
+	public const string USERNAME = "USERNAME";
+}
