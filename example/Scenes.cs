@@ -120,6 +120,130 @@ public static class Scenes
 		return train;
 	}
 
+	static List<Worker.ResourcePurchaseOption> Options(params int[] resourcesAndCoins)
+	{
+		List<Worker.ResourcePurchaseOption> options = new List<Worker.ResourcePurchaseOption>();
+		for (int i = 0; i < resourcesAndCoins.Length; i += 2)
+		{
+			options.Add(new Worker.ResourcePurchaseOption { m_HowManyResources = resourcesAndCoins[i], m_HowManyCoins = resourcesAndCoins[i + 1] });
+		}
+		return options;
+	}
+
+	static SuggestedChoice Suggestion(string name, SuggestedChoice.eType type, GameObject prefab)
+	{
+		SuggestedChoice choice = new GameObject(name).AddComponent<SuggestedChoice>();
+		choice.m_Type = type;
+		choice.m_Prefab = prefab;
+		choice.m_Texture = new Texture2D { name = name.ToLower() };
+		choice.m_LockedTexture = new Texture2D { name = name.ToLower() + "_locked" };
+		return choice;
+	}
+
+	static TutorialPages Tutorial(string name, params string[] pages)
+	{
+		TutorialPages tutorial = new GameObject(name).AddComponent<TutorialPages>();
+		for (int i = 0; i < pages.Length; i++)
+		{
+			GUITexture page = Texture(name + (i + 1), tutorial.transform, "tutorial_page");
+			page.gameObject.AddComponent<GUIText>().text = pages[i];
+			tutorial.m_Pages.Add(page);
+		}
+		Host.Prefab(tutorial.gameObject);
+		return tutorial;
+	}
+
+	static GameObject PurchasePopup<T>(string name, int options) where T : ResourcePurchasePopup
+	{
+		T popup = Popup<T>(name);
+		for (int i = 1; i <= options; i++)
+		{
+			popup.m_OptionButtons.Add(Button(name + "Option" + i, popup.transform, ""));
+		}
+		popup.m_YesDelegate = Button(name + "Yes", popup.transform, "Yes");
+		popup.m_NoDelegate = Button(name + "No", popup.transform, "No");
+		return Host.Prefab(popup.gameObject);
+	}
+
+	/// The start-of-level screen: the suggestions, then the carousel of workers and trains with
+	/// their titles, locks, resource counts and purchase buttons, play, back and preview.
+	static StartOfGameUI StartOfGameUIObject(GameLogicGlobalSettings settings, PopupLevelSuggestion suggestions)
+	{
+		StartOfGameUI ui = new GameObject("StartOfGameUI").AddComponent<StartOfGameUI>();
+		Transform root = ui.transform;
+		ui.m_GlobalSettingsPrefab = settings;
+		ui.m_SuggestionUIPrefab = suggestions;
+		ui.m_UnlockedTrainOrWorkerPrefab = Popup<PopupUnlockedItem>("UnlockedItem");
+		Host.Prefab(ui.m_UnlockedTrainOrWorkerPrefab.gameObject);
+		ui.m_TrainUnlockedLocString = Text("New train unlocked");
+		ui.m_WorkerUnlockedLocString = Text("New worker unlocked");
+		ui.m_WorkerDescList = new List<StartOfGameUI.WorkerDesc>();
+		foreach (Worker worker in new[] { Layman, BridgeBuilder, Lumberjack })
+		{
+			ui.m_WorkerDescList.Add(new StartOfGameUI.WorkerDesc { m_WorkerPrefab = worker });
+		}
+		ui.m_TrainDescList = new List<StartOfGameUI.TrainDesc>();
+		foreach (Train train in new[] { SteamTrain, DieselTrain })
+		{
+			ui.m_TrainDescList.Add(new StartOfGameUI.TrainDesc { m_TrainPrefab = train });
+		}
+		ui.m_ExplanationPages = Tutorial("Tutorial", "Choose a worker and a train", "Lay track with the arrow keys");
+		ui.m_InGameAddExtraWorkerExplanationPage = Tutorial("AddWorkerTutorial", "Choose a worker to add to your crew");
+		ui.m_WorkerLeftButton = Button("WorkerLeft", root, null);
+		ui.m_WorkerRightButton = Button("WorkerRight", root, null);
+		ui.m_TrainLeftButton = Button("TrainLeft", root, null);
+		ui.m_TrainRightButton = Button("TrainRight", root, null);
+		ui.m_BackButton = Texture("Back", root, "back_button");
+		ui.m_PlayButton = Texture("Play", root, "play_button");
+		ui.m_GreyedOutPlayButtonImg = new Texture2D { name = "play_button_greyed_out" };
+		ui.m_PreviewLevelButton = Texture("Preview", root, "preview_button");
+		ui.m_TrainTitleGuiText = Label("TrainTitle", root, "");
+		ui.m_TrainDescGuiText = Label("TrainDescription", root, "");
+		ui.m_WorkerTitleGuiText = Label("WorkerTitle", root, "");
+		ui.m_WorkerDescGuiText = Label("WorkerDescription", root, "");
+		ui.m_StarCountUI = Label("Stars", root, "0").gameObject.AddComponent<StarCountUI>();
+		ui.m_CoinCountUI = Label("Coins", root, "0").gameObject.AddComponent<CoinCountUI>();
+		ui.m_PurchaseCoinsButton = Texture("BuyCoins", root, "buy_coins_button");
+		PopupPurchaseCoins coins = Popup<PopupPurchaseCoins>("CoinsPopup");
+		coins.m_CoinPacks.Add(new PopupPurchaseCoins.CoinPack { m_IapKey = "coin_pack_1", m_Coins = 100, m_RealCost = "0.99 USD" });
+		coins.m_CoinPacks.Add(new PopupPurchaseCoins.CoinPack { m_IapKey = "coin_pack_2", m_Coins = 250, m_RealCost = "1.99 USD" });
+		coins.m_PackButtons.Add(Button("CoinPack1", coins.transform, ""));
+		coins.m_PackButtons.Add(Button("CoinPack2", coins.transform, ""));
+		coins.m_YesDelegate = Button("CoinsYes", coins.transform, "Buy");
+		coins.m_NoDelegate = Button("CoinsNo", coins.transform, "No");
+		ui.m_PurchaseCoinsPopupPrefab = Host.Prefab(coins.gameObject);
+		ui.m_WorkersMenu = Make("WorkersMenu", root, new Vector3(-5, 0, 0)).AddComponent<CircleMenu>();
+		ui.m_TrainsMenu = Make("TrainsMenu", root, new Vector3(5, 0, 0)).AddComponent<CircleMenu>();
+		ui.m_WorkersBackground = Texture("WorkersBackground", root, "workers_background");
+		ui.m_TrainsBackground = Texture("TrainsBackground", root, "trains_background");
+		ui.m_CarriageStuff = Make("CarriageStuff", root, Vector3.zero);
+		ui.m_AddExtraCarriageButton = Texture("AddCarriage", ui.m_CarriageStuff.transform, "add_carriage");
+		ui.m_ExtraCarriage1 = Texture("Carriage1", ui.m_CarriageStuff.transform, "carriage_off");
+		ui.m_ExtraCarriage2 = Texture("Carriage2", ui.m_CarriageStuff.transform, "carriage_off");
+		ui.m_ExtraCarriage3 = Texture("Carriage3", ui.m_CarriageStuff.transform, "carriage_off");
+		ui.m_ExtraCarriage4 = Texture("Carriage4", ui.m_CarriageStuff.transform, "carriage_off");
+		ui.m_CarriageOnImage = new Texture2D { name = "carriage_on" };
+		PopupAddExtraCarriageQuestion carriage = Popup<PopupAddExtraCarriageQuestion>("CarriagePopup");
+		carriage.gameObject.AddComponent<GUIText>();
+		carriage.m_YesDelegate = Button("CarriageYes", carriage.transform, "Yes");
+		carriage.m_NoDelegate = Button("CarriageNo", carriage.transform, "No");
+		ui.m_PopupExtraCarriageQuestionPrefab = Host.Prefab(carriage.gameObject);
+		ui.m_LockedTrainOrWorkerMaterial = new Material { name = "locked" };
+		ui.m_WorkerLockedGuiTexture = Texture("WorkerLocked", root, "lock");
+		ui.m_WorkerUnlockText = Text("Unlocked in a later level");
+		ui.m_TrainLockedGuiTexture = Texture("TrainLocked", root, "lock");
+		ui.m_TrainUnlockText = Text("Unlocked in a later level");
+		ui.m_PopupHireWorkersPrefab = PurchasePopup<PopupHireWorkers>("HireWorkers", 2);
+		ui.m_PopupBuyTrainsPrefab = PurchasePopup<PopupBuyTrains>("BuyTrains", 2);
+		Transform workerResources = Make("WorkerResources", root, Vector3.zero).transform;
+		ui.m_AddWorkerResourceButton = Button("AddWorkers", workerResources, "+");
+		ui.m_WorkerResourceCountText = Label("WorkerCount", workerResources, "0");
+		Transform trainResources = Make("TrainResources", root, Vector3.zero).transform;
+		ui.m_AddTrainResourceButton = Button("AddTrains", trainResources, "+");
+		ui.m_TrainResourceCountText = Label("TrainCount", trainResources, "0");
+		return ui;
+	}
+
 	/// A small level: the track starts at (0,0)-(1,0) heading east; east of it lie plain tiles, a
 	/// forest (lumberjack; cleared into a build prefab, with wood and a build effect), a switchable
 	/// bridge over water and the station (WinGame) at (7,0). North: a switch tile at (1,1) that
@@ -192,6 +316,28 @@ public static class Scenes
 		Host.Prefab(trackPiecePrefab.gameObject);
 
 		GameLogic gameLogic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		Lumberjack.m_ResourcePurchaseOption = Options(3, 40);
+		BridgeBuilder.m_ResourcePurchaseOption = Options(3, 30, 10, 80);
+		DieselTrain.m_ResourcePurchaseOption = Options(2, 25);
+		gameLogic.m_WorkerToUnlockOnLevelStartup = BridgeBuilder;
+		gameLogic.m_TrainToUnlockOnLevelStartup = DieselTrain;
+		gameLogic.m_SuggestedChoiceList.Add(Suggestion("SuggestBridgeBuilder", SuggestedChoice.eType.Specialist, BridgeBuilder.gameObject));
+		gameLogic.m_SuggestedChoiceList.Add(Suggestion("SuggestLumberjack", SuggestedChoice.eType.Specialist, Lumberjack.gameObject));
+		gameLogic.m_SuggestedChoiceList.Add(Suggestion("SuggestDieselTrain", SuggestedChoice.eType.Train, DieselTrain.gameObject));
+		GameLogicGlobalSettings settings = new GameObject("GlobalSettings").AddComponent<GameLogicGlobalSettings>();
+		PopupLevelSuggestion suggestions = Popup<PopupLevelSuggestion>("Suggestions");
+		for (int i = 1; i <= 3; i++)
+		{
+			suggestions.m_ChoiceButtons.Add(Button("Suggestion" + i, suggestions.transform, null));
+		}
+		suggestions.m_CarouselButton = Button("MoreChoices", suggestions.transform, "More choices");
+		suggestions.m_TutorialPagesPrefab = Tutorial("SuggestionTutorial", "Touch a suggestion to play it", "Or look at every worker and train");
+		Host.Prefab(suggestions.gameObject);
+		gameLogic.m_StartOfGameUI = StartOfGameUIObject(settings, suggestions);
+		gameLogic.m_StartOfGameUIPrefab = StartOfGameUIObject(settings, suggestions);
+		Host.Prefab(gameLogic.m_StartOfGameUIPrefab.gameObject);
+		gameLogic.m_WorkerPowerUpIcon = Texture("WorkerPowerUp", null, "worker_power_up").gameObject.AddComponent<WorkerPowerUpIcon>();
+		gameLogic.m_WorkerPowerUpIcon.m_GameLogic = gameLogic;
 		gameLogic.m_Level = level;
 		gameLogic.m_Track = track;
 		gameLogic.m_WorkerTeam = team;

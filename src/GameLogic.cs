@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -16,6 +17,12 @@ public class GameLogic : MonoBehaviour
 	public AudioClip m_Music;
 	public int m_AllocatedTime = 120;
 	public int m_TrackPieceInConstructionMaxCount = 4;
+	public StartOfGameUI m_StartOfGameUI;
+	public StartOfGameUI m_StartOfGameUIPrefab;
+	public List<SuggestedChoice> m_SuggestedChoiceList = new List<SuggestedChoice>();
+	public Worker m_WorkerToUnlockOnLevelStartup;
+	public Train m_TrainToUnlockOnLevelStartup;
+	public PowerUpIcon m_WorkerPowerUpIcon;
 
 	int m_Wood;
 	int m_AddExtraWorkerIconCount;
@@ -28,6 +35,77 @@ public class GameLogic : MonoBehaviour
 			m_Timer.Init(m_AllocatedTime);
 		}
 		StartMusic();
+		if (m_StartOfGameUI != null)
+		{
+			StartCoroutine(ShowStartOfGameUICo());
+		}
+		RefreshWorkerPowerUpIcon();
+	}
+
+	/// <summary>
+	/// Waits a frame, so that the start-of-level screen has started, then shows it.
+	/// </summary>
+	IEnumerator ShowStartOfGameUICo()
+	{
+		yield return null;
+		m_StartOfGameUI.DisplayGUI = true;
+	}
+
+	public bool IsSuggestedChoiceListToUseValid()
+	{
+		return m_SuggestedChoiceList != null && m_SuggestedChoiceList.Count > 0;
+	}
+
+	public List<SuggestedChoice> GetSuggestedChoiceListToUse()
+	{
+		return m_SuggestedChoiceList;
+	}
+
+	/// <summary>
+	/// The tutorial pages are gone: the in-game icons show as they should again.
+	/// </summary>
+	public void ResetGameUITuto()
+	{
+		RefreshWorkerPowerUpIcon();
+	}
+
+	void RefreshWorkerPowerUpIcon()
+	{
+		if (m_WorkerPowerUpIcon != null)
+		{
+			m_WorkerPowerUpIcon.guiTexture.enabled = m_GameStarted && m_AddExtraWorkerIconCount > 0;
+		}
+	}
+
+	/// <summary>
+	/// Opens the worker-only start screen; the level's input waits until it closes.
+	/// </summary>
+	public void UseWorkerPowerUp()
+	{
+		m_GameStarted = false;
+		RefreshWorkerPowerUpIcon();
+		StartOfGameUI workerChoice = (StartOfGameUI)Instantiate(m_StartOfGameUIPrefab);
+		workerChoice.SpecialIngameCaseShowWorkerChoiceOnly();
+		workerChoice.DisplayGUI = true;
+	}
+
+	public void AddExtraWorker(Worker worker, bool initTransform)
+	{
+		m_WorkerTeam.AddExtraWorker(worker, initTransform);
+	}
+
+	public void DecrAddExtraWorkerIconCount()
+	{
+		--m_AddExtraWorkerIconCount;
+	}
+
+	/// <summary>
+	/// The worker-only start screen has closed: the level's input goes on.
+	/// </summary>
+	public void CancelAddWorker(bool unpauseTrain)
+	{
+		m_GameStarted = true;
+		RefreshWorkerPowerUpIcon();
 	}
 
 	public Level GetLevel()
@@ -114,6 +192,7 @@ public class GameLogic : MonoBehaviour
 		m_Timer.StartTimer();
 		m_WorkerTeam.AskWorkersToGoAtTheEndOfTheTrack();
 		m_GameStarted = true;
+		RefreshWorkerPowerUpIcon();
 	}
 
 	void Update()
@@ -209,6 +288,7 @@ public class GameLogic : MonoBehaviour
 		if (collectable)
 		{
 			++m_AddExtraWorkerIconCount;
+			RefreshWorkerPowerUpIcon();
 			collectable.Cleanup();
 			Debug.Log("Worker collected: " + m_AddExtraWorkerIconCount + " to add");
 		}

@@ -12,6 +12,7 @@ static class TestHost
 		FB.Logout();
 		BirdcageManager.DisableBirdcage();
 		Prime31.IAP.SetTestPurchaseResult(false);
+		GameApplication.UnSetAllSmartRestartStuff();
 		if (Scenes.Backend != null)
 		{
 			Scenes.Backend.Dispose();
