@@ -31,6 +31,7 @@ public class TrackPiece : Piece
 	bool m_GamePlayPlaced;
 	bool m_UpdateBuildForce = true;
 	bool m_Inverted;
+	bool m_WillBeConnectable;
 	internal bool m_Connected;
 
 	public bool CurrentlyUsedByTrain { get; set; }
@@ -38,6 +39,7 @@ public class TrackPiece : Piece
 	void Awake()
 	{
 		SetType(ePieceType.eTrack);
+		m_WillBeConnectable = m_TrackCanBeConnected;
 		if (m_BuiltByDesign)
 		{
 			Build(m_BuildCost, false);
@@ -155,18 +157,32 @@ public class TrackPiece : Piece
 	}
 
 	/// <summary>
-	/// Flips whether the piece can be connected once the delay is over (a bridge that has finished
-	/// moving).
+	/// Flips whether the piece can be connected (a bridge that moves): it can no longer be at once,
+	/// and can again only once the delay is over.
 	/// </summary>
 	public void ChangeCanBeConnectedStateIn(float delay, GameLogic gl)
 	{
-		StartCoroutine(ChangeCanBeConnectedStateCo(delay));
+		StopAllCoroutines();
+		m_WillBeConnectable = !m_WillBeConnectable;
+		if (m_WillBeConnectable)
+		{
+			StartCoroutine(BecomeConnectableCo(delay));
+		}
+		else
+		{
+			SetCanBeConnected(false);
+		}
 	}
 
-	IEnumerator ChangeCanBeConnectedStateCo(float delay)
+	IEnumerator BecomeConnectableCo(float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		m_TrackCanBeConnected = !m_TrackCanBeConnected;
-		Debug.Log("Track at " + Level.GridPosition(transform.position) + (m_TrackCanBeConnected ? " can" : " cannot") + " be connected");
+		SetCanBeConnected(true);
+	}
+
+	void SetCanBeConnected(bool canBeConnected)
+	{
+		m_TrackCanBeConnected = canBeConnected;
+		Debug.Log("Track at " + Level.GridPosition(transform.position) + (canBeConnected ? " can" : " cannot") + " be connected");
 	}
 }

@@ -127,10 +127,9 @@ public class GameplayTests
 		m_GameLogic.InitTrain(Scenes.SteamTrain, 0);
 		m_GameLogic.InitWorkerTeam(Scenes.Lumberjack);
 		m_GameLogic.StartGame();
-		Assert.Contains("Sound bridge_close", Press(KeyCode.Space, 1.5f));
-		Assert.True(bridge.m_TrackCanBeConnected);
-		Host.Run(0.6f);
+		Assert.Contains("Sound bridge_close", Press(KeyCode.Space, 0.1f));
 		Assert.False(bridge.m_TrackCanBeConnected);
+		Host.Run(2.0f);
 		Assert.Equal(new Vector3(0, -3, 0), bridge.transform.FindChild("Rails").localPosition);
 	}
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -171,16 +170,6 @@ namespace UnityEngine
 			return m_Components.OfType<T>().FirstOrDefault();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_Components.FirstOrDefault(c => type.IsInstanceOfType(c));
-		}
-
-		public T[] GetComponents<T>() where T : Component
-		{
-			return m_Components.OfType<T>().ToArray();
-		}
-
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			return GetComponentsInChildren<T>().FirstOrDefault();
@@ -188,12 +177,7 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
-			return GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-		{
-			return Hierarchy().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<T>()).ToArray();
+			return Hierarchy().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<T>()).ToArray();
 		}
 
 		internal IEnumerable<GameObject> Hierarchy()

@@ -126,7 +126,6 @@ namespace UnityEngine
 		}
 
 		public static int touchCount { get { return s_Touches.Length; } }
-		public static Touch[] touches { get { return s_Touches; } }
 
 		public static Touch GetTouch(int index)
 		{
