@@ -54,11 +54,6 @@ namespace UnityEngine
 			return Cloner.Clone(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Clone(original, null, null);
-		}
-
 		public static void Destroy(Object o)
 		{
 			if (!o)
@@ -132,7 +127,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return (Transform)m_Components[0]; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return m_Active; } }
 		public bool activeInHierarchy
 		{
 			get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -221,7 +215,6 @@ namespace UnityEngine
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 		public GUIText guiText { get { return m_GameObject.GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return m_GameObject.GetComponent<GUITexture>(); } }
-		public Renderer renderer { get { return m_GameObject.GetComponent<Renderer>(); } }
 
 		public T GetComponent<T>() where T : Component
 		{
