@@ -7,11 +7,13 @@ using System.Text.Json.Nodes;
 /// </summary>
 public class JNode
 {
+	static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+
 	JsonObject m_Object = new JsonObject();
 
 	public object this[string key]
 	{
-		set { m_Object[key] = JsonSerializer.SerializeToNode(value); }
+		set { m_Object[key] = JsonSerializer.SerializeToNode(value, s_Options); }
 	}
 
 	public IEnumerable<KeyValuePair<string, JsonNode>> Values

@@ -49,6 +49,18 @@ public class BackendTests
 	}
 
 	[Fact]
+	public void TheScoreOfAListedFacebookUserIsReturned()
+	{
+		foreach (IWebMessage message in new IWebMessage[] { BirdCageService.User.SignUp("friend", "friend@mail.example", "pw", 0),
+			BirdCageService.User.Login("friend", "pw", "100000000000001", null), BirdCageService.Score.PushScore(9, null, null) })
+		{
+			message.Execute();
+			Host.Settle(5);
+		}
+		Assert.Contains("2 scores; friend 9; tester123 6", TestHost.Click("Sign Up", "Login", "push Score", "get Score"));
+	}
+
+	[Fact]
 	public void ProgressLogsNewsAndGameStatsAreStoredAndRead()
 	{
 		string output = TestHost.Click("Sign Up", "Login", "Push Progress", "Get Progress", "Push Logs", "Push Logs", "Get Logs",
