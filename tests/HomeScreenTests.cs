@@ -81,6 +81,11 @@ public class HomeScreenTests
 		Assert.Contains("SpecialPassengersScreen(Clone)", Host.Show());
 		TestHost.Touch("PassengersBack");
 		Assert.DoesNotContain("SpecialPassengersScreen", Host.Show());
+		Host.Run(0.3f);
+		TestHost.Touch("SpecialPassengers");
+		TestHost.Key(KeyCode.Escape);
+		Assert.DoesNotContain("SpecialPassengersScreen", Host.Show());
+		Assert.DoesNotContain("QuitPrompt", Host.Show());
 
 		Host.Run(0.3f);
 		TestHost.Touch("GooglePlay");
