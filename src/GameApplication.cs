@@ -193,6 +193,7 @@ public static class GameApplication
 
 	public static void AddIapProduct(Prime31.IAPProduct product)
 	{
+		s_IapProducts.RemoveAll(p => p.productId == product.productId);
 		s_IapProducts.Add(product);
 		Debug.Log("Store product recorded: " + product.productId + " (" + s_IapProducts.Count + " in all)");
 	}
