@@ -1130,7 +1130,10 @@ public class StartOfGameUI : MonoBehaviour
 	private IEnumerator EnablePlayButtonCo()
 	{   
 		yield return new WaitForSeconds(0.5f); //KEEP for hack below else crash when re-enables (android iphone)
-		EnablePlayButtonFunc();
+		if (m_IsSelectedTrainValid && m_IsSelectedWorkerValid)
+		{
+			EnablePlayButtonFunc();
+		}
 	}
 	
 	private void EnablePlayButtonFunc()

@@ -89,6 +89,9 @@ public class StartOfLevelTests
 		Assert.Equal("DieselTrain", Shown("TrainTitle"));
 		Assert.Equal("3", Shown("TrainCount"));
 		Assert.Equal("play_button", Shown("Play"));
+		TestHost.Touch("TrainLeft", "WorkerRight");
+		Host.Run(1);
+		Assert.Equal("play_button_greyed_out", Shown("Play"));
 	}
 
 	[Fact]
