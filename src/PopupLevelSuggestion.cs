@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The level's suggested starts, one button each (locked when its worker or train is locked):
-/// touching an unlocked one starts the game with it; the carousel button opens the full choice.
+/// touching an unlocked one with resources left starts the game with it; the carousel button opens the full choice.
 /// Its tutorial pages show on the first visit.
 /// </summary>
 public class PopupLevelSuggestion : MonoBehaviour
@@ -104,11 +104,21 @@ public class PopupLevelSuggestion : MonoBehaviour
 		}
 		if (choice.m_Type == SuggestedChoice.eType.Specialist)
 		{
-			m_StartOfGameUI.SelectWorker(m_StartOfGameUI.FindWorkerDesc(choice.m_Prefab.GetComponent<Worker>()));
+			StartOfGameUI.WorkerDesc worker = m_StartOfGameUI.FindWorkerDesc(choice.m_Prefab.GetComponent<Worker>());
+			if (worker.ResourceCount == 0 && !worker.FreeResource)
+			{
+				return;
+			}
+			m_StartOfGameUI.SelectWorker(worker);
 		}
 		else
 		{
-			m_StartOfGameUI.SelectTrain(m_StartOfGameUI.FindTrainDesc(choice.m_Prefab.GetComponent<Train>()));
+			StartOfGameUI.TrainDesc train = m_StartOfGameUI.FindTrainDesc(choice.m_Prefab.GetComponent<Train>());
+			if (train.ResourceCount == 0 && !train.FreeResource)
+			{
+				return;
+			}
+			m_StartOfGameUI.SelectTrain(train);
 		}
 		m_StartOfGameUI.StartGame(true);
 	}
