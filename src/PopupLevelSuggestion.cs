@@ -121,6 +121,7 @@ public class PopupLevelSuggestion : MonoBehaviour
 			m_StartOfGameUI.SelectTrain(train);
 		}
 		m_StartOfGameUI.StartGame(true);
+		m_StartOfGameUI.LegacyStartGameUI_setDisplayGUI(false);
 	}
 
 	void OnCarouselTouched(int idx, GameObject go)

@@ -60,6 +60,12 @@ public class StartOfLevelTests
 		Assert.Equal(Worker.WorkerType.BridgeBuilder, m_GameLogic.m_WorkerTeam.GetSpecialist().m_WorkerType);
 		Assert.Equal(2, GameApplication.GetWorkerCount("BridgeBuilder"));
 		Assert.DoesNotContain("Suggestion1", Host.Show());
+		Assert.DoesNotContain("AddWorkers", Host.Show());
+
+		GameApplication.SetWorkerCount("BridgeBuilder", 0);
+		TestHost.Key(KeyCode.Escape);
+		Host.Run(0.6f);
+		Assert.DoesNotContain("Worker_", TestHost.Touch("Suggestion1"));
 
 		Load();
 		TestHost.Touch("MoreChoices");
