@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A carousel: its prefabs are instanced around a circle when it starts, the first one selected,
-/// and the next or previous one turns to the front over m_AnimationDuration.
+/// and the next or previous one turns to the front over m_AnimationDuration; while its update is
+/// skipped, the selection stays.
 /// </summary>
 public class CircleMenu : MonoBehaviour
 {
@@ -49,12 +50,18 @@ public class CircleMenu : MonoBehaviour
 
 	public void ShowNextPrefab()
 	{
-		Select(m_SelectedIndex + 1);
+		if (!m_SkipUpdate)
+		{
+			Select(m_SelectedIndex + 1);
+		}
 	}
 
 	public void ShowPreviousPrefab()
 	{
-		Select(m_SelectedIndex - 1);
+		if (!m_SkipUpdate)
+		{
+			Select(m_SelectedIndex - 1);
+		}
 	}
 
 	void Select(int index)

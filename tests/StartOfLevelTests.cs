@@ -108,7 +108,8 @@ public class StartOfLevelTests
 		TestHost.Touch("WorkerRight");
 		Host.Run(1);
 		TestHost.Touch("AddWorkers");
-		Host.Run(0.1f);
+		Host.Run(0.6f);
+		TestHost.Touch("WorkerRight");
 		Assert.Contains("[Analytics] worker pack BridgeBuilder_x3 for 30 coins", TestHost.Touch("HireWorkersYes"));
 		Assert.Equal(70, GameApplication.CoinScore);
 		Assert.Equal(6, GameApplication.GetWorkerCount("BridgeBuilder"));
