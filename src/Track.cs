@@ -54,7 +54,8 @@ public class Track : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The level is won: the timer and the crew stop and the level's input ends.
+	/// The level is won: the timer and the crew stop, the level's input ends and the worker power-up
+	/// is hidden.
 	/// </summary>
 	public void EndGame()
 	{
@@ -62,6 +63,10 @@ public class Track : MonoBehaviour
 		gl.m_Timer.Stop();
 		gl.m_WorkerTeam.Stop();
 		gl.enabled = false;
+		if (gl.m_WorkerPowerUpIcon != null)
+		{
+			gl.m_WorkerPowerUpIcon.gameObject.SetActive(false);
+		}
 		Debug.Log("Level complete with " + gl.m_Timer.GetRemainingTime() + " seconds left");
 	}
 }

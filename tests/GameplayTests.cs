@@ -98,16 +98,21 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void ReachingTheStationAndFinishingEveryPieceEndsTheLevel()
+	public void ReachingTheStationAndFinishingEveryPieceEndsTheLevelAndHidesTheWorkerPowerUp()
 	{
-		Start(() => Scenes.Lumberjack);
-		string output = LayEast(6);
+		Start(() => Scenes.BridgeBuilder);
+		string output = "";
+		foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow })
+		{
+			output += Press(key, 4);
+		}
 		Assert.Matches("Track laid East to \\(7.0, 0.0\\)[\\s\\S]*Track piece built at \\(7.0, 0.0\\)\\s+\\[Log\\] Level complete with \\d+ seconds left", output);
 		string time = m_GameLogic.m_Timer.guiText.text;
 		Host.Run(2);
 		Assert.Equal(time, m_GameLogic.m_Timer.guiText.text);
-		Assert.Equal("lumberjack_JobDone", m_GameLogic.m_WorkerTeam.GetSpecialist().GetComponentInChildren<Animation>().clip.name);
+		Assert.Equal("bridgebuilder_JobDone", m_GameLogic.m_WorkerTeam.GetSpecialist().GetComponentInChildren<Animation>().clip.name);
 		Assert.DoesNotContain("Track laid", Press(KeyCode.UpArrow, 0.1f));
+		Assert.DoesNotContain("WorkerPowerUp", Host.Show());
 	}
 
 	[Fact]
