@@ -198,7 +198,7 @@ public static class Scenes
 		ui.m_GreyedOutPlayButtonImg = new Texture2D { name = "play_button_greyed_out" };
 		ui.m_PreviewLevelButton = Texture("Preview", root, "preview_button");
 		ui.m_TrainTitleGuiText = Label("TrainTitle", root, "");
-		ui.m_TrainDescGuiText = Label("TrainDescription", root, "");
+		ui.m_TrainDescGuiText = Label("TrainDescription", ui.m_TrainTitleGuiText.transform, "");
 		ui.m_WorkerTitleGuiText = Label("WorkerTitle", root, "");
 		ui.m_WorkerDescGuiText = Label("WorkerDescription", root, "");
 		ui.m_StarCountUI = Label("Stars", root, "0").gameObject.AddComponent<StarCountUI>();

@@ -195,7 +195,7 @@ public class StartOfLevelTests
 		TestHost.Touch("AddWorkerTutorial1");
 		Host.Run(1.2f);
 		Assert.Equal("BridgeBuilder", Shown("WorkerTitle"));
-		Assert.DoesNotContain("TrainTitle", Host.Show());
+		Assert.DoesNotContain("[text] Train", Host.Show());
 		string output = TestHost.Capture(() =>
 		{
 			Host.Touch("Play");
