@@ -23,7 +23,8 @@ public static class Scenes
 			}
 		}
 		Add("bcuitest", BuildBCUITest);
-		Add("level", BuildLevel);
+		Add("level", () => BuildLevel(false));
+		Add("level2", () => BuildLevel(true));
 		Add("home", BuildHome);
 	}
 
@@ -248,7 +249,8 @@ public static class Scenes
 	/// forest (lumberjack; cleared into a build prefab, with wood and a build effect), a switchable
 	/// bridge over water and the station (WinGame) at (7,0). North: a switch tile at (1,1) that
 	/// holds no track, a worker collectable at (2,1) and water at (3,1) for a bridge builder.
-	static void BuildLevel()
+	/// It unlocks the bridge builder on startup, or the lumberjack instead (level2).
+	static void BuildLevel(bool unlockLumberjack)
 	{
 		Layman = WorkerPrefab("Layman", Worker.WorkerType.Layman, TerrainPiece.TerrainType.Default, "hammer", "Lays track on plain ground");
 		Lumberjack = WorkerPrefab("Lumberjack", Worker.WorkerType.Lumberjack, TerrainPiece.TerrainType.Forest, "chop", "Clears forests");
@@ -319,7 +321,7 @@ public static class Scenes
 		Lumberjack.m_ResourcePurchaseOption = Options(3, 40);
 		BridgeBuilder.m_ResourcePurchaseOption = Options(3, 30, 10, 80);
 		DieselTrain.m_ResourcePurchaseOption = Options(2, 25);
-		gameLogic.m_WorkerToUnlockOnLevelStartup = BridgeBuilder;
+		gameLogic.m_WorkerToUnlockOnLevelStartup = unlockLumberjack ? Lumberjack : BridgeBuilder;
 		gameLogic.m_TrainToUnlockOnLevelStartup = DieselTrain;
 		gameLogic.m_SuggestedChoiceList.Add(Suggestion("SuggestBridgeBuilder", SuggestedChoice.eType.Specialist, BridgeBuilder.gameObject));
 		gameLogic.m_SuggestedChoiceList.Add(Suggestion("SuggestLumberjack", SuggestedChoice.eType.Specialist, Lumberjack.gameObject));

@@ -66,9 +66,14 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void TheLumberjackClearsTheForestBeforeItsTrackIsBuilt()
+	public void TheLumberjackChosenOnLevel2ClearsTheForestBeforeItsTrackIsBuilt()
 	{
-		Start(() => Scenes.Lumberjack);
+		TestHost.Load("level2");
+		m_GameLogic = (GameLogic)Object.FindObjectOfType(typeof(GameLogic));
+		TestHost.Touch("SuggestionTutorial1", "SuggestionTutorial2");
+		Host.Run(0.6f);
+		Assert.True(GameApplication.GetWorkerLocked("BridgeBuilder"));
+		Assert.Contains("level2 stat Worker_Lumberjack", TestHost.Touch("Suggestion2"));
 		LayEast(1);
 		string output = Press(KeyCode.RightArrow, 6);
 		Assert.Matches("Sound chop[\\s\\S]*Build effect Stump spawned at \\(3.0, 0.0\\)[\\s\\S]*Build effect Logs[\\s\\S]*Terrain built at \\(3.0, 0.0\\)[\\s\\S]*Collected 5 wood[\\s\\S]*Track piece built at \\(3.0, 0.0\\)", output);
