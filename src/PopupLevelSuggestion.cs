@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The level's suggested starts, one button each (locked when its worker or train is locked):
-/// touching an unlocked one with resources left starts the game with it; the carousel button opens the full choice.
-/// Its tutorial pages show on the first visit.
+/// touching an unlocked one with resources left starts the game with it; the carousel button
+/// opens the full choice. Its tutorial pages show on the first visit.
 /// </summary>
 public class PopupLevelSuggestion : MonoBehaviour
 {
