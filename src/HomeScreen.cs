@@ -496,8 +496,8 @@ public class HomeScreen : MonoBehaviour {
     }
 	
 	IEnumerator PlayCredits () {
-		EnableButtons ( false );
 		HideSettings ( false );
+		EnableButtons ( false );
 		ShowAll ( false );//credits cover the whole screen anyway
 		m_AllowBackButton = false;
 		
@@ -579,8 +579,9 @@ public class HomeScreen : MonoBehaviour {
 				m_PopupSettingsInstance.SyncFacebookButton ();
 			}
 			m_FacebookButton.Show ( true );
-			if ( PlayerPrefs.GetInt ( "CONNECTED_TO_FB_COIN_BONUS_GIVEN" , 0 ) == 0 ) {
-				m_FacebookButton.gameObject.SetActiveRecursivelyOK ( false );
+			m_FacebookButton.gameObject.SetActiveRecursivelyOK ( true );
+			if ( PlayerPrefs.GetInt ( "CONNECTED_TO_FB_COIN_BONUS_GIVEN" , 0 ) != 0 ) {
+				m_FacebookButton.transform.GetChild(0).gameObject.SetActiveRecursivelyOK ( false );
 			}
         }
 		

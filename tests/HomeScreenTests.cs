@@ -103,7 +103,7 @@ public class HomeScreenTests
 	}
 
 	[Fact]
-	public void FacebookConnectPaysItsBonusOnceAndLogsIntoTheBackendAndDisconnectTurnsItOff()
+	public void FacebookConnectPaysItsBonusOnceAndLogsIntoTheBackendAndDisconnectTurnsItOffAndBringsTheButtonBack()
 	{
 		Host.SetNet(false);
 		TestHost.Touch("Facebook");
@@ -120,9 +120,11 @@ public class HomeScreenTests
 		Assert.True(BirdcageManager.UseBirdcage());
 		Assert.True(BirdcageManager.IsUserLoggedIn());
 
-		TestHost.Touch("Settings", "FacebookToggle");
+		TestHost.Touch("Settings", "FacebookToggle", "SettingsBack");
 		Assert.False(BirdcageManager.UseBirdcage());
-		TestHost.Touch("FacebookToggle");
+		Assert.DoesNotContain("FacebookBonus", Host.Show());
+		TestHost.Touch("Facebook");
+		Assert.True(FB.IsLoggedIn);
 		Host.Settle(5);
 		Assert.Equal(100, GameApplication.CoinScore);
 	}
