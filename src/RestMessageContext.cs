@@ -87,8 +87,8 @@ public class RestMessage<RequestType, ResponseType> : RestMessageBase<RequestTyp
 	{
 		try
 		{
-			string status = stream.responseHeaders["STATUS"];
-			if(status.Contains("419"))
+			string status;
+			if(stream.responseHeaders.TryGetValue("STATUS", out status) && status.Contains("419"))
 			{
 				BirdCageMessage<LoginRequest, LoginRequestResponse> req = BirdCageCredentials.ReAuthorise();
 				req.OnResponseRecieved += (IWebMessage IMessage, string err) =>
@@ -131,8 +131,7 @@ public class RestMessage<RequestType, ResponseType> : RestMessageBase<RequestTyp
 		}
 		catch (System.Exception e)
 		{
-			// Any exception, including a missing STATUS header, completes the message as
-			// FAIL_SERVICE with the exception's message.
+			// Any exception completes the message as FAIL_SERVICE with the exception's message.
 			Complete(WebResult.FAIL_SERVICE, e.Message);
 		}
 	}

@@ -93,12 +93,15 @@ public class BackendTests
 	}
 
 	[Fact]
-	public void AReplyWithoutAStatusLineCompletesFailService()
+	public void AReplyWithoutAStatusLineFailsWithTheDispatchError()
 	{
 		BirdCageService.BirdCageURL = "http://127.0.0.1:" + BirdCageServer.FreePort() + "/api/v3/";
 		BirdCageMessage<GetContentRequest, GetContentResponse> get = BirdCageService.Content.GetContent();
+		string received = null;
+		get.OnResponseRecieved += (msg, error) => received = error;
 		get.Execute();
 		Host.Settle(5);
-		Assert.Equal(WebResult.FAIL_SERVICE, get.Result);
+		Assert.Equal(WebResult.FAILED, get.Result);
+		Assert.Contains("refused", received);
 	}
 }
