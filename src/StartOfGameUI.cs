@@ -126,6 +126,7 @@ public class StartOfGameUI : MonoBehaviour
 				{
 					m_FreeResource = true;
 					Locked = false;
+					GameApplication.SetTrainUnlocked(GetTypeAsString());
 				}
 		}
 		
@@ -1255,7 +1256,7 @@ public class StartOfGameUI : MonoBehaviour
 		}
 	}
 	
-	void FixedUpdate() 
+	void LateUpdate() 
 	{
 	   if(Input.GetKeyDown(KeyCode.Escape))
 	   {

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop, scene loading and Instantiate (stand-in only, used
 // by example/ and tests): scenes are builders registered by name; Step runs one frame (Start,
-// FixedUpdate, Update, coroutines, OnGUI, end-of-frame coroutines, a pending LoadLevel); keys,
-// touches and GUI clicks are queued by the host and seen by the scripts on the next frame.
+// FixedUpdate, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, a pending
+// LoadLevel); keys, touches and GUI clicks are queued by the host and seen by the scripts on the
+// next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -207,6 +208,7 @@ namespace UnityEngine
 			Time.deltaTime = dt;
 			Send("Update");
 			RunCoroutines(false);
+			Send("LateUpdate");
 
 			s_ButtonsDrawn.Clear();
 			Send("OnGUI");
