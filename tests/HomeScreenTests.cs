@@ -116,6 +116,7 @@ public class HomeScreenTests
 		Assert.InRange(shown, 1, 99);
 		Assert.Equal(0, GameApplication.CoinScore);
 		Host.Settle(5);
+		Host.Run(0.5f);
 		Assert.Equal(100, GameApplication.CoinScore);
 		Assert.True(BirdcageManager.UseBirdcage());
 		Assert.True(BirdcageManager.IsUserLoggedIn());
