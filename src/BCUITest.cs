@@ -458,16 +458,16 @@ public class BCUITest : MonoBehaviour
 	{
 		List<UserInfo> userlist;
 
-		var conectedFacebookfIDs = new System.Collections.Generic.List<string>();
-		conectedFacebookfIDs.Add("100000000000001");
-		conectedFacebookfIDs.Add("100000000000002");
+		var connectedFacebookIDs = new System.Collections.Generic.List<string>();
+		connectedFacebookIDs.Add("100000000000001");
+		connectedFacebookIDs.Add("100000000000002");
 
 		
 		// Only the second argument is filled; the other two user sources are passed as null.
-		userlist = BirdCageService.CompileUserList(null, conectedFacebookfIDs, null);
+		userlist = BirdCageService.CompileUserList(null, connectedFacebookIDs, null);
 		
 		BirdCageMessage< GetScoresRequest, GetScoresResponse > req = 
-			BirdCageService.Score.GetScores( userlist, (string)null, (string)null, (string)null, 0, 0, true );
+			BirdCageService.Score.GetScores( userlist, null, null, null, 0, 0, true );
 		req.OnResponseRecieved += (IWebMessage msg, string error) => 
 		{
 			if( req.Result== WebResult.SUCCESS )
