@@ -142,12 +142,12 @@ public class HomeScreen : MonoBehaviour {
 	}
 
 	void ShowFacebookLikeButtonAndCoinBonus ( bool b ) {
-        bool lbar = b;
+        bool showLikeButton = b;
 		if ( PlayerPrefs.GetInt ( "LIKED_FB_COIN_BONUS_GIVEN" , 0 ) == 1 ) {
 			b = false;
 		}
 		m_FacebookLikeButton.transform.GetChild(0).gameObject.SetActiveRecursivelyOK ( b );
-		m_FacebookLikeButton.Show ( lbar );
+		m_FacebookLikeButton.Show ( showLikeButton );
 	}
 
 	
@@ -168,27 +168,26 @@ public class HomeScreen : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Counts the shown coin total up from the score read at start to that score plus ic over about
-	/// speed seconds; the real CoinScore is only raised once the loop ends. Example: ic 100, speed
-	/// 0.5 gives step 200 per second, so about 0.5 s at any frame rate.
+	/// Counts the shown coin total up from the score read at start to that score plus coinBonus over
+	/// about speed seconds; the real CoinScore is only raised once the loop ends. Example: coinBonus
+	/// 100, speed 0.5 gives step 200 per second, so about 0.5 s at any frame rate.
 	/// </summary>
-	IEnumerator AnimCoinCountGuiText ( float speed , int ic ) {
+	IEnumerator AnimCoinCountGuiText ( float speed , int coinBonus ) {
         int prevCurrentTotalCoinAmount = GameApplication.CoinScore;
-		float fc = ic;
-	    float step = fc / speed;
-        float ff = 0f;
+	    float step = coinBonus / speed;
+        float countedCoins = 0f;
         
-	    while ( ff < fc )
+	    while ( countedCoins < coinBonus )
 		{
-		    ff += step * Time.deltaTime;
-            int currentCoinScore = prevCurrentTotalCoinAmount + (int) ff;
+		    countedCoins += step * Time.deltaTime;
+            int currentCoinScore = prevCurrentTotalCoinAmount + (int) countedCoins;
 		    m_CoinCountUI.UpdateGuiText ( currentCoinScore );
 	      	yield return new WaitForEndOfFrame();
 	    }
 
         // The bonus is added here, after the animation, so the displayed count and the stored
         // score agree only once this runs; stopping the coroutine early drops the coins.
-        GameApplication.CoinScore += ic;
+        GameApplication.CoinScore += coinBonus;
         m_CoinCountUI.Reset();		
 	}
 	
@@ -287,15 +286,15 @@ public class HomeScreen : MonoBehaviour {
 	IEnumerator GetCurrentFBUserIdProfilePicture () {
 		// The loaded picture replaces the 128x128 texture's size and format; the activity
 		// indicator started after a login is stopped here once it arrives.
-		WWW url = new WWW( "https://graph.facebook.com/" + FB.UserId.ToString() + "/picture?type=large" );
-		Texture2D textFb2 = new Texture2D ( 128 , 128 , TextureFormat.DXT1 , false );
-		yield return url;
-		url.LoadImageIntoTexture( textFb2 );
+		WWW www = new WWW( "https://graph.facebook.com/" + FB.UserId.ToString() + "/picture?type=large" );
+		Texture2D profilePic = new Texture2D ( 128 , 128 , TextureFormat.DXT1 , false );
+		yield return www;
+		www.LoadImageIntoTexture( profilePic );
 		
 		m_FacebookProfilePicTexture.enabled = true;
-		m_FacebookProfilePicTexture.texture = textFb2;
+		m_FacebookProfilePicTexture.texture = profilePic;
 		
-		GameApplication.SetPlayerFBProfilePic ( textFb2 );
+		GameApplication.SetPlayerFBProfilePic ( profilePic );
 		
 		Handheld.StopActivityIndicator();
 	}
