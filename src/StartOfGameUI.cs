@@ -176,8 +176,7 @@ public class StartOfGameUI : MonoBehaviour
      
 		        if(m_SpecialIngameCaseShowWorkerChoiceOnly)
 				{
-					bool value_ = (PlayerPrefs.GetInt("ShowInGameAddExtraWorkerTutorialPage", 1) == 1) ;
-					if(value_)
+					if(PlayerPrefs.GetInt("ShowInGameAddExtraWorkerTutorialPage", 1) == 1)
 					{
 						storeShowWorkerOnlyTutorialPages = true;
 						TutorialPages tutorialpages_instance = Instantiate(m_InGameAddExtraWorkerExplanationPage) as TutorialPages;
@@ -189,13 +188,12 @@ public class StartOfGameUI : MonoBehaviour
 						PlayerPrefs.SetInt("ShowInGameAddExtraWorkerTutorialPage",0);
 					}
 				}else{
-				    bool value__ = (PlayerPrefs.GetInt("ShowStartOfGameUITutorialPages", 1) == 1);
-					if(value__)
+					if(PlayerPrefs.GetInt("ShowStartOfGameUITutorialPages", 1) == 1)
 					{
 						storeShowTutorialPages = true;
-						TutorialPages tutorialpages_instance__ = Instantiate(m_ExplanationPages) as TutorialPages;
-						tutorialpages_instance__.m_OnLastPageDelegate = this.OnTutorialPagesDone;
-						m_InstancedTutoPagesGO = tutorialpages_instance__.gameObject;
+						TutorialPages tutorialpages_instance = Instantiate(m_ExplanationPages) as TutorialPages;
+						tutorialpages_instance.m_OnLastPageDelegate = this.OnTutorialPagesDone;
+						m_InstancedTutoPagesGO = tutorialpages_instance.gameObject;
 						
 						EnableAllTouch(false);
 						ShowIcons(false);
@@ -437,8 +435,7 @@ public class StartOfGameUI : MonoBehaviour
 		
 		m_WorkersMenu.m_Prefabs = new List<GameObject>(m_WorkerDescList.Count);
 
-    var showWorkerCase = m_SpecialIngameCaseShowWorkerChoiceOnly;
-    if(showWorkerCase){
+    if(m_SpecialIngameCaseShowWorkerChoiceOnly){
       m_WorkerDescList.RemoveAt(0);
     }				
 	  	foreach( var workerDesc in m_WorkerDescList)
@@ -710,7 +707,7 @@ public class StartOfGameUI : MonoBehaviour
     	//hack dynamic scaling
     	if (defaultWorkerResourceCountTextLocalScale==Vector3.zero) 
         	defaultWorkerResourceCountTextLocalScale = m_WorkerResourceCountText.transform.localScale;
-      	m_WorkerResourceCountText.transform.localScale = defaultWorkerResourceCountTextLocalScale / (float) m_WorkerResourceCountText.text.Length;
+      	m_WorkerResourceCountText.transform.localScale = defaultWorkerResourceCountTextLocalScale / m_WorkerResourceCountText.text.Length;
 	}
 	
 	private Vector3 defaultWorkerResourceCountTextLocalScale = Vector3.zero;
@@ -738,7 +735,7 @@ public class StartOfGameUI : MonoBehaviour
     	//hack dynamic scaling
     	if (defaultTrainResourceCountTextLocalScale==Vector3.zero) 
         	defaultTrainResourceCountTextLocalScale = m_TrainResourceCountText.transform.localScale;
-      	m_TrainResourceCountText.transform.localScale = defaultTrainResourceCountTextLocalScale / (float) m_TrainResourceCountText.text.Length;
+      	m_TrainResourceCountText.transform.localScale = defaultTrainResourceCountTextLocalScale / m_TrainResourceCountText.text.Length;
 	}
 	
 	
@@ -1106,8 +1103,8 @@ public class StartOfGameUI : MonoBehaviour
 		ShowTrainCountUIs(!td.FreeResource && !td.Locked);
 		RefreshPlayButton();
     
-			Color color2 = m_AddTrainResourceButton.guiTexture.color;
-			m_AddTrainResourceButton.guiTexture.color = new Color(color2.r, color2.g, color2.b, 0.5f);
+			Color color = m_AddTrainResourceButton.guiTexture.color;
+			m_AddTrainResourceButton.guiTexture.color = new Color(color.r, color.g, color.b, 0.5f);
 			m_AddTrainResourceButton.m_CanUpdate = true;
 	}
 	
