@@ -553,7 +553,7 @@ public class Worker : MonoBehaviour {
 
 	public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
 	{
-		ggTransform.SetPosition(base.transform, pos);
-		ggTransform.SetRotation(base.transform, rot);
+		ggTransform.SetPosition(transform, pos);
+		ggTransform.SetRotation(transform, rot);
 	}
 }

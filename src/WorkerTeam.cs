@@ -311,9 +311,9 @@ public class WorkerTeam : MonoBehaviour {
 	void ReassignWorkersFunc()
 	{
 		soundPlayed = false;  //reset our sound played bool so different workers can reasonably play
-		foreach(Piece a_CurrentPieceToBuild in m_GenPieceToWorkOn)
+		foreach(Piece pieceToBuild in m_GenPieceToWorkOn)
 		{
-			TerrainPiece.TerrainType tp = GetTerrainTypeOnPiece(a_CurrentPieceToBuild);
+			TerrainPiece.TerrainType tp = GetTerrainTypeOnPiece(pieceToBuild);
 			
 			//Try and find a worker that can build a general piece
 	        foreach (Worker w in m_CurrentCrew) {
@@ -323,7 +323,7 @@ public class WorkerTeam : MonoBehaviour {
 	            //Give most workers we can a piece to build
 	            if (w.IsReadyToBuild() && w.CanBuild(tp))
 	            {
-	                AssignWorkerToPiece(w, a_CurrentPieceToBuild, tp);
+	                AssignWorkerToPiece(w, pieceToBuild, tp);
 	                // Keeps looping so every free, ready, capable worker joins this same piece.
 	                continue;
 	            }
